@@ -109,8 +109,8 @@ namespace engine.UI
 		}
 
 		/// <summary>
-		/// Only stores the callbacks; every later load reads the owner data through them, so they
-		/// must not be null.
+		/// Stores the callbacks and opens the dialog; every later load reads the owner data through
+		/// them, so they must not be null.
 		/// </summary>
 		public void Show(
 			Func<string> getOnwerUserName, 
@@ -123,6 +123,7 @@ namespace engine.UI
 			_GetBestScore = getBestScore;
 			_GetObjectId = getObjectId;
 			_SetOwnerUserName = setOwnerUserName;
+			ShowAndroidRank();
 		}
 		
 		private SetUserNameDialog _setUserNameDialog = null;

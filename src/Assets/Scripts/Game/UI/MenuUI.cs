@@ -73,6 +73,8 @@ namespace Assets.Scripts.Game.UI
             _uiView.GetChild("shareBtn").onClick.Add(ClickShareBtn);
             _uiView.GetChild("moreGameBtn").onClick.Add(ClickMoreGameBtn);
             _uiView.GetChild("dingBtn").onClick.Add(ClickDingBtn);
+            _uiView.GetChild("timeModeBtn").onClick.Add(ClickTimeModeBtn);
+            _uiView.GetChild("jdModeBtn").onClick.Add(ClickJDModeBtn);
             _scorePanel = _uiView.GetChild("scorePanel").asCom;
             _scoreTxt = _scorePanel.GetChild("scoreTxt").asTextField;
             _bestScoreTxt = _scorePanel.GetChild("bestScoreTxt").asTextField;
