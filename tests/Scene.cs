@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+using Assets.Scripts.Framework.Utils;
+using Assets.Scripts.Game.UI;
+using engine;
+using engine.utils;
+using engine.utils.bmob.utils;
+using FairyGUI;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The scene that the example builds, once for all tests, with the backend stand-in on
+/// RunConfig's address serving the tests' own data.</summary>
+static class Scene
+{
+    const string Data = @"{""GameScore"":[{""objectId"":""a1"",""username"":""Ann"",""score"":30},{""objectId"":""c3"",""username"":""Cid"",""score"":50},
+        {""objectId"":""me"",""username"":""Me"",""score"":20},{""objectId"":""b2"",""username"":""Bob"",""score"":50},{""objectId"":""z0"",""username"":""Zed"",""score"":0}],
+        ""Params"":[{""name"":""gameover_jlje"",""value"":""150""},{""name"":""ad_rand_pause"",""value"":""100""},{""name"":""ad_rand_gameover"",""value"":""0""}]}";
+    static bool _built;
+    static string _dataFile;
+    public static HttpListener Backend;
+
+    public static void Build()
+    {
+        if (_built) return;
+        _built = true;
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
+        _dataFile = Path.Combine(Application.persistentDataPath, "data.json");
+        File.WriteAllText(_dataFile, Data);
+        StartBackend();
+        new GameObject("GameEngine").AddComponent<GameEngine>();
+        GameObject camera = new GameObject("Main Camera");
+        camera.SetActive(false);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<CameraShake>().camTransform = camera.transform;
+        camera.AddComponent<InputGesture>();
+        camera.SetActive(true);
+        new GameObject("MenuUI").AddComponent<MenuUI>()._uiPanel = Panel("MenuView");
+        new GameObject("MainUI").AddComponent<MainUI>()._uiPanel = Panel("GameView");
+        Player.Frame();
+        LoadParams();
+    }
+
+    static UIPanel Panel(string componentName)
+    {
+        UIPanel panel = new GameObject(componentName).AddComponent<UIPanel>();
+        panel.packageName = "UI";
+        panel.componentName = componentName;
+        return panel;
+    }
+
+    public static void StartBackend()
+    {
+        Backend = BmobServer.Server.Start(ConfigManager.inst.ini.GetSectionName("Bmob")["Url"].TrimEnd('/') + "/", _dataFile);
+    }
+
+    /// <summary>Asks for the online parameters anew and waits until they are in.</summary>
+    public static void LoadParams()
+    {
+        Param.inst = (Param)Activator.CreateInstance(typeof(Param), true);
+        Until(() => Param.inst.GetParams("gameover_jlje", null) != null);
+    }
+
+    public static void Frames(float seconds)
+    {
+        for (int i = 0; i < seconds * 60; i++) Player.Frame();
+    }
+
+    /// <summary>Runs frames, in real time too, until the condition holds; fails after 5 seconds.</summary>
+    public static void Until(Func<bool> condition)
+    {
+        for (int i = 0; !condition(); i++)
+        {
+            Assert.True(i < 500, "timed out");
+            Player.Frame();
+            Thread.Sleep(10);
+        }
+    }
+
+    public static void Click(GObject obj)
+    {
+        obj.Click();
+        Player.Frame();
+    }
+
+    /// <summary>The shown top-level view or dialog of that name.</summary>
+    public static GComponent Shown(string name)
+    {
+        for (int i = GRoot.inst.numChildren - 1; i >= 0; i--)
+        {
+            GObject obj = GRoot.inst.GetChildAt(i);
+            if (obj.name == name && obj.visible) return obj.asCom;
+        }
+        return null;
+    }
+
+    public static GComponent Menu { get { return MenuUI.inst._uiPanel.ui; } }
+    public static GComponent Game { get { return MainUI.inst._uiPanel.ui; } }
+
+    /// <summary>From the menu, a mode button starts a run.</summary>
+    public static void StartRun()
+    {
+        Build();
+        Assert.NotNull(Shown("MenuView"));
+        Click(Menu.GetChild("timeModeBtn"));
+    }
+
+    public static void Home()
+    {
+        Assets.Scripts.Game.Core.GameManager.inst.GoHome();
+        Frames(0.5f);
+    }
+
+    public static string Output(Action action)
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return output.ToString();
+    }
+}
