@@ -151,19 +151,32 @@ public class EngineTests
     }
 
     [Fact]
-    public void InterstitialShowsAtTheParamsChance()
+    public void AdsShowAtTheParamsChanceAndBannerWhileOn()
     {
         Scene.LoadParams();
-        Assert.Contains("[ads] interstitial", Scene.Output(() => AdManager.ShowDialog("ad_rand_pause")));
+        bool closed = false;
+        string shown = Scene.Output(() =>
+        {
+            AdManager.ShowDialog("ad_rand_pause");
+            AdManager.ShowBanner(AdAlign.Bottom, "isShowBanner");
+            AdManager.ShowOwnerAdDialog("ad_rand_index_owner", () => closed = true);
+        });
+        Assert.Contains("[ads] interstitial", shown);
+        Assert.Contains("[ads] banner at the Bottom", shown);
+        Assert.Contains("[ads] house ad for com.example.", shown);
+        Assert.DoesNotContain("house ad for com.example.game", shown);
+        Assert.True(closed);
         string none = Scene.Output(() =>
         {
             for (int i = 0; i < 50; i++)
             {
                 AdManager.ShowDialog("ad_rand_gameover");
                 AdManager.ShowDialog("no_such_param");
+                AdManager.ShowBanner(AdAlign.Top, "no_such_param");
+                AdOwnerApp.ShowRandAppDialog("no_such_param");
             }
         });
-        Assert.DoesNotContain("[ads] interstitial", none);
+        Assert.Equal(string.Empty, none);
     }
 
     [Fact]

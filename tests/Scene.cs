@@ -19,7 +19,8 @@ static class Scene
 {
     const string Data = @"{""GameScore"":[{""objectId"":""a1"",""username"":""Ann"",""score"":30},{""objectId"":""c3"",""username"":""Cid"",""score"":50},
         {""objectId"":""me"",""username"":""Me"",""score"":20},{""objectId"":""b2"",""username"":""Bob"",""score"":50},{""objectId"":""z0"",""username"":""Zed"",""score"":0}],
-        ""Params"":[{""name"":""gameover_jlje"",""value"":""150""},{""name"":""ad_rand_pause"",""value"":""100""},{""name"":""ad_rand_gameover"",""value"":""0""}]}";
+        ""Params"":[{""name"":""gameover_jlje"",""value"":""150""},{""name"":""ad_rand_pause"",""value"":""100""},{""name"":""ad_rand_gameover"",""value"":""0""},
+        {""name"":""ad_rand_index_owner"",""value"":""100""},{""name"":""isShowBanner"",""value"":""1""}]}";
     static bool _built;
     static string _dataFile;
     public static HttpListener Backend;
