@@ -13,27 +13,13 @@ using engine.utils;
 using FairyGUI;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
     static void Main()
     {
         bool quit = false;
         Application.quitting += () => quit = true;
-
-        new GameObject("GameEngine").AddComponent<GameEngine>();
-
-        GameObject camera = new GameObject("Main Camera");
-        camera.SetActive(false);
-        camera.AddComponent<Camera>();
-        camera.AddComponent<CameraShake>().camTransform = camera.transform;
-        camera.AddComponent<InputGesture>();
-        camera.SetActive(true);
-
-        GameObject menu = new GameObject("MenuUI");
-        menu.AddComponent<MenuUI>()._uiPanel = AddPanel(menu, "MenuView");
-        GameObject main = new GameObject("MainUI");
-        main.AddComponent<MainUI>()._uiPanel = AddPanel(main, "GameView");
-
+        BuildScene();
         RunFrames(1);
         string line;
         while (!quit && (line = Console.ReadLine()) != null)
@@ -68,6 +54,25 @@ static class Program
                     break;
             }
         }
+    }
+
+    /// <summary>What the scene would hold: the engine object, the main camera with its shake and
+    /// swipes, and the menu and in-game views, each on its UI panel.</summary>
+    public static void BuildScene()
+    {
+        new GameObject("GameEngine").AddComponent<GameEngine>();
+
+        GameObject camera = new GameObject("Main Camera");
+        camera.SetActive(false);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<CameraShake>().camTransform = camera.transform;
+        camera.AddComponent<InputGesture>();
+        camera.SetActive(true);
+
+        GameObject menu = new GameObject("MenuUI");
+        menu.AddComponent<MenuUI>()._uiPanel = AddPanel(menu, "MenuView");
+        GameObject main = new GameObject("MainUI");
+        main.AddComponent<MainUI>()._uiPanel = AddPanel(main, "GameView");
     }
 
     static UIPanel AddPanel(GameObject go, string componentName)

@@ -4,8 +4,6 @@ using System.Net;
 using System.Threading;
 using Assets.Scripts.Framework.Utils;
 using Assets.Scripts.Game.UI;
-using engine;
-using engine.utils;
 using engine.utils.bmob.utils;
 using FairyGUI;
 using UnityEngine;
@@ -13,7 +11,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The scene that the example builds, once for all tests, with the backend stand-in on
+/// <summary>The example's scene, built once for all tests, with the backend stand-in on
 /// RunConfig's address serving the tests' own data.</summary>
 static class Scene
 {
@@ -33,25 +31,9 @@ static class Scene
         _dataFile = Path.Combine(Application.persistentDataPath, "data.json");
         File.WriteAllText(_dataFile, Data);
         StartBackend();
-        new GameObject("GameEngine").AddComponent<GameEngine>();
-        GameObject camera = new GameObject("Main Camera");
-        camera.SetActive(false);
-        camera.AddComponent<Camera>();
-        camera.AddComponent<CameraShake>().camTransform = camera.transform;
-        camera.AddComponent<InputGesture>();
-        camera.SetActive(true);
-        new GameObject("MenuUI").AddComponent<MenuUI>()._uiPanel = Panel("MenuView");
-        new GameObject("MainUI").AddComponent<MainUI>()._uiPanel = Panel("GameView");
+        Program.BuildScene();
         Player.Frame();
         LoadParams();
-    }
-
-    static UIPanel Panel(string componentName)
-    {
-        UIPanel panel = new GameObject(componentName).AddComponent<UIPanel>();
-        panel.packageName = "UI";
-        panel.componentName = componentName;
-        return panel;
     }
 
     public static void StartBackend()
