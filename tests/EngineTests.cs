@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Assets.Scripts.Framework.UI;
 using engine;
 using engine.Ad;
@@ -144,10 +145,21 @@ public class EngineTests
     public void ParamsComeFromTheBackendWithTheCallersDefault()
     {
         Scene.Build();
-        Param.inst = (Param)Activator.CreateInstance(typeof(Param), true);
-        Assert.Equal("7", Param.inst.GetParams("gameover_jlje", "7"));
-        Scene.Until(() => Param.inst.GetParams("gameover_jlje", "7") == "150");
-        Assert.Equal("x", Param.inst.GetParams("no_such_param", "x"));
+        string data = Application.persistentDataPath;
+        Application.persistentDataPath = Path.Combine(data, "first-start");
+        try
+        {
+            Param.inst = (Param)Activator.CreateInstance(typeof(Param), true);
+            Assert.Equal("7", Param.inst.GetParams("gameover_jlje", "7"));
+            Scene.Until(() => Param.inst.GetParams("gameover_jlje", "7") == "150");
+            Assert.Equal("x", Param.inst.GetParams("no_such_param", "x"));
+            Param.inst = (Param)Activator.CreateInstance(typeof(Param), true);
+            Assert.Equal("150", Param.inst.GetParams("gameover_jlje", "7"));
+        }
+        finally
+        {
+            Application.persistentDataPath = data;
+        }
     }
 
     [Fact]

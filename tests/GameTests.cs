@@ -168,6 +168,12 @@ public class GameTests
         Scene.Frames(0.5f);
         Assert.Null(Scene.Shown("GameOverDialog"));
         Assert.NotNull(Scene.Shown("GameView"));
+        foreach (bool isClickCloseBtn in new[] { true, false })
+        {
+            GameManager.inst.ShowGameOverDialog(isClickCloseBtn);
+            string shown = Scene.Output(() => Scene.Click(over.GetChild("homeBtn")));
+            Assert.Equal(!isClickCloseBtn, shown.Contains("[ads] interstitial"));
+        }
         Scene.Home();
     }
 

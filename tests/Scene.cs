@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Assets.Scripts.Framework.Utils;
 using Assets.Scripts.Game.UI;
@@ -11,13 +13,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The example's scene, built once for all tests, with the backend stand-in on
-/// RunConfig's address serving the tests' own data.</summary>
+/// <summary>The example's scene, built once for all tests, with the backend stand-in on a free port
+/// of its own, where RunConfig's [Bmob] Url is pointed, serving the tests' own data.</summary>
 static class Scene
 {
     const string Data = @"{""GameScore"":[{""objectId"":""a1"",""username"":""Ann"",""score"":30},{""objectId"":""c3"",""username"":""Cid"",""score"":50},
         {""objectId"":""me"",""username"":""Me"",""score"":20},{""objectId"":""b2"",""username"":""Bob"",""score"":50},{""objectId"":""z0"",""username"":""Zed"",""score"":0}],
-        ""Params"":[{""name"":""gameover_jlje"",""value"":""150""},{""name"":""ad_rand_pause"",""value"":""100""},{""name"":""ad_rand_gameover"",""value"":""0""},
+        ""Params"":[{""name"":""gameover_jlje"",""value"":""150""},{""name"":""ad_rand_pause"",""value"":""100""},{""name"":""ad_rand_gameover"",""value"":""0""},{""name"":""ad_rand_go_home"",""value"":""100""},
         {""name"":""ad_rand_index_owner"",""value"":""100""},{""name"":""isShowBanner"",""value"":""1""}]}";
     static bool _built;
     static string _dataFile;
@@ -30,6 +32,11 @@ static class Scene
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
         _dataFile = Path.Combine(Application.persistentDataPath, "data.json");
         File.WriteAllText(_dataFile, Data);
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        ConfigManager.inst.ini.OpenFromString(Regex.Replace(Resources.Load<TextAsset>("Config/RunConfig").text, "(?m)^Url=.*$", "Url=" + url));
         StartBackend();
         Program.BuildScene();
         Player.Frame();
@@ -41,7 +48,7 @@ static class Scene
         Backend = BmobServer.Server.Start(ConfigManager.inst.ini.GetSectionName("Bmob")["Url"].TrimEnd('/') + "/", _dataFile);
     }
 
-    /// <summary>Asks for the online parameters anew and waits until they are in.</summary>
+    /// <summary>Asks for the online parameters anew and waits until they are in, kept or answered.</summary>
     public static void LoadParams()
     {
         Param.inst = (Param)Activator.CreateInstance(typeof(Param), true);

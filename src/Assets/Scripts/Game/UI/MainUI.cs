@@ -34,6 +34,7 @@ namespace Assets.Scripts.Game.UI
         GTextField _gameOver_jljeCntTxt;
         GTextField _gameOver_comboTxt, _gameOver_scoreTxt,_gameOver_bestScoreTxt;
         int _gameOver_jljeCnt;//奖励金币数量
+        bool _gameOver_isClickCloseBtn;//latest showing's value, read by replay and home
 
         //游戏暂停面板
         GComponent _pauseDialog;
@@ -143,6 +144,7 @@ namespace Assets.Scripts.Game.UI
         }
         public void ShowGameOverDialog(bool isClickCloseBtn)
         {
+            _gameOver_isClickCloseBtn = isClickCloseBtn;
             // Built once on first use. Later calls only refresh its contents.
             if (_gameOverDialog == null) {
                 _gameOverDialog = UIPackage.CreateObject("UI", "GameOverDialog").asCom;
@@ -176,7 +178,7 @@ namespace Assets.Scripts.Game.UI
                 });
 
                 _gameOverDialog.GetChild("replayBtn").onClick.Add(() => {
-                    if (!isClickCloseBtn)
+                    if (!_gameOver_isClickCloseBtn)
                     {
                         AdManager.ShowDialog("ad_rand_gameover");
                     }
@@ -186,7 +188,7 @@ namespace Assets.Scripts.Game.UI
                     MenuUI.inst.ClickRankBtn();
                 });
                 _gameOverDialog.GetChild("homeBtn").onClick.Add(() => {
-                    if (!isClickCloseBtn)
+                    if (!_gameOver_isClickCloseBtn)
                     {
                         AdManager.ShowDialog("ad_rand_go_home");
                     }
