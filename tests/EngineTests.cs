@@ -201,7 +201,7 @@ public class EngineTests
         Assert.Null(text);
         Assert.Contains("404", error);
 
-        Scene.Backend.Close();
+        Scene.PointBackend(Scene.FreeUrl());
         try
         {
             text = "?";
@@ -212,7 +212,7 @@ public class EngineTests
         }
         finally
         {
-            Scene.StartBackend();
+            Scene.PointBackend(Scene.BackendUrl);
         }
     }
 

@@ -58,7 +58,7 @@ public class RankTests
     public void ClosedBackendLeavesTheLocalNameAndScore()
     {
         Scene.Build();
-        Scene.Backend.Close();
+        Scene.PointBackend(Scene.FreeUrl());
         try
         {
             _name = "Local";
@@ -75,7 +75,7 @@ public class RankTests
         }
         finally
         {
-            Scene.StartBackend();
+            Scene.PointBackend(Scene.BackendUrl);
         }
     }
 }

@@ -14,7 +14,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>The example's scene, built once for all tests, with the backend stand-in on a free port
-/// of its own, where RunConfig's [Bmob] Url is pointed, serving the tests' own data.</summary>
+/// of its own, where RunConfig's [Bmob] Url is pointed, serving the tests' own data. It stays up for
+/// the whole run; a test makes it unreachable by pointing the Url at another free port.</summary>
 static class Scene
 {
     const string Data = @"{""GameScore"":[{""objectId"":""a1"",""username"":""Ann"",""score"":30},{""objectId"":""c3"",""username"":""Cid"",""score"":50},
@@ -22,30 +23,39 @@ static class Scene
         ""Params"":[{""name"":""gameover_jlje"",""value"":""150""},{""name"":""ad_rand_pause"",""value"":""100""},{""name"":""ad_rand_gameover"",""value"":""0""},{""name"":""ad_rand_go_home"",""value"":""100""},
         {""name"":""ad_rand_index_owner"",""value"":""100""},{""name"":""isShowBanner"",""value"":""1""}]}";
     static bool _built;
-    static string _dataFile;
-    public static HttpListener Backend;
+    static string _config;
+    public static string BackendUrl;
 
     public static void Build()
     {
         if (_built) return;
         _built = true;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
-        _dataFile = Path.Combine(Application.persistentDataPath, "data.json");
-        File.WriteAllText(_dataFile, Data);
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        ConfigManager.inst.ini.OpenFromString(Regex.Replace(Resources.Load<TextAsset>("Config/RunConfig").text, "(?m)^Url=.*$", "Url=" + url));
-        StartBackend();
+        string dataFile = Path.Combine(Application.persistentDataPath, "data.json");
+        File.WriteAllText(dataFile, Data);
+        _config = Resources.Load<TextAsset>("Config/RunConfig").text;
+        BackendUrl = FreeUrl();
+        PointBackend(BackendUrl);
+        BmobServer.Server.Start(BackendUrl + "/", dataFile);
         Program.BuildScene();
         Player.Frame();
         LoadParams();
     }
 
-    public static void StartBackend()
+    /// <summary>A local address on a port where nothing listens.</summary>
+    public static string FreeUrl()
     {
-        Backend = BmobServer.Server.Start(ConfigManager.inst.ini.GetSectionName("Bmob")["Url"].TrimEnd('/') + "/", _dataFile);
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        return url;
+    }
+
+    /// <summary>Reopens the configuration from RunConfig's text with [Bmob] Url set to url.</summary>
+    public static void PointBackend(string url)
+    {
+        ConfigManager.inst.ini.OpenFromString(Regex.Replace(_config, "(?m)^Url=.*$", "Url=" + url));
     }
 
     /// <summary>Asks for the online parameters anew and waits until they are in, kept or answered.</summary>
