@@ -23,6 +23,9 @@ public class GameTests
         MenuUI.inst.RefJeUI();
         Assert.Equal("100", menu.GetChild("goldPanel").asCom.GetChild("je").text);
         Assert.Equal(1, menu.GetChild("shopBtn").asCom.GetController("c1").selectedIndex);
+        GameObject notStarted = new GameObject("menu");
+        notStarted.SetActive(false);
+        notStarted.AddComponent<MenuUI>().RefJeUI();
 
         GLoader logo = menu.GetChild("logo").asLoader;
         Application.systemLanguage = SystemLanguage.ChineseSimplified;
@@ -217,6 +220,20 @@ public class GameTests
         Scene.Click(shop.GetChild("closeBtn"));
         Assert.Null(Scene.Shown("Public_ShopDialog"));
         Assert.True(Scene.Menu.GetChild("shopBtn").visible);
+
+        int selectedId = 1;
+        var fewSkins = new engine.UI.CommonShopUI(new GameObject("fewSkins").transform)
+        {
+            _GetUnlockSkins = () => ",1,2,3,", _GetSkinCount = () => 3, _GetSelectModelId = () => selectedId,
+            _SetSelectModelId = id => selectedId = id, _GetSpriteById = id => null,
+        };
+        for (int i = 0; i < 5; i++)
+        {
+            fewSkins.Show();
+            Scene.Click(Scene.Shown("Public_ShopDialog").GetChild("randUnLockBtn"));
+            Assert.InRange(selectedId, 1, 3);
+            Scene.Click(Scene.Shown("Public_ShopDialog").GetChild("closeBtn"));
+        }
     }
 
     [Fact]

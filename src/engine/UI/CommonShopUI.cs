@@ -184,9 +184,9 @@ namespace engine.UI
                 if (LG.Debug) {
                     UnityEngine.Debug.Log("全部已经解锁了... ");   
                 }
-                // With every skin unlocked, an id from 1 to 40 is picked only to be selected;
-                // nothing new is unlocked, and the id is not checked against the skin count.
-                unlockId = UnityEngine.Random.Range(1, 41);
+                // With every skin unlocked, an id from 1 to count is picked only to be selected;
+                // nothing new is unlocked.
+                unlockId = UnityEngine.Random.Range(1, count + 1);
             }
             this.CancelPrevSelectItem();
             // List index is id minus one, so id 7 sits at child index 6. The same offset is used

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Assets.Scripts.Game.Core.Assets.Scripts.Game.Core
+namespace Assets.Scripts.Game.Core
 {
     /// <summary>
     /// The skins' sprites, img_1 to img_40 in Resources/Skins, loaded once each.

@@ -173,7 +173,7 @@ namespace Assets.Scripts.Game.UI
                 _shopUI._GetSpriteById = (id) =>
                 {
                     // Sprites are looked up by id with an "img_" prefix, so id 3 maps to "img_3".
-                    return Assets.Scripts.Game.Core.Assets.Scripts.Game.Core.SpriteManager.inst.GetSprite("img_" + id);
+                    return Assets.Scripts.Game.Core.SpriteManager.inst.GetSprite("img_" + id);
                 };
                 // Restores the visibility that the show callback changed when it hid the menu's
                 // children around the gold panel.
@@ -194,13 +194,12 @@ namespace Assets.Scripts.Game.UI
         }
         public void RefJeUI() {
             // Guarded because RefJeUI is public and may be called before Start has found the text
-            // field.
+            // field and the shop button; Start calls it again once both are found.
             if (_goldTxt != null)
             {
                 _goldTxt.text = PlayerData.inst.GetTotalJe() + string.Empty;
+                UpdateShopBtnStatus();
             }
-
-            UpdateShopBtnStatus();
         }
         void UpdateShopBtnStatus() {
             // Page 1 of the shop button is used when the player has enough coins to unlock a skin,
