@@ -33,12 +33,12 @@ namespace engine.utils
 
         public void Update()
         {
-            Move3();
+            DetectSwipe();
         }
 
         private Vector3 m_StartingTouch;
         private bool m_IsSwiping;
-        void Move3()
+        void DetectSwipe()
         {
             //检测滑动
             if (m_IsSwiping)
