@@ -124,14 +124,14 @@ namespace engine.UI
             _fh_timeTxt.text = $"{waitTime}";
             _fhDialog.TweenFade(1, 0.5f);
             
-            _waitTimeTxtCoroutine= GameEngine.inst.StartCoroutine(HideLabel(waitTime));;
+            _waitTimeTxtCoroutine= GameEngine.inst.StartCoroutine(CountDownLabel(waitTime));
         }
 
         /// <summary>
         /// Counts the label down one whole real-time second per step. With waitTime 5 it shows
         /// 4,3,2,1,0 after seconds 1 to 5, in step with the fill tween.
         /// </summary>
-        IEnumerator HideLabel(int waitTime)
+        IEnumerator CountDownLabel(int waitTime)
         {
             int time = 1;
             for (int i = waitTime-1; i >=0; --i)
