@@ -199,10 +199,10 @@ namespace engine.UI
             ShopItem shopItem =(ShopItem) gButton.data;
             gButton.selected = true;
             shopItem.SetUnLock();
-            Controller c1C1 = gButton.GetController("c1");
+            Controller c1 = gButton.GetController("c1");
             // Controller c1 index 1 is the unlocked look and index 0 the locked one, mirroring the
             // sprite colour set by SetUnLock and SetLock.
-            c1C1.selectedIndex = 1;//c1->clock.
+            c1.selectedIndex = 1;//c1->clock.
             _shop_list.ScrollToView(_nowSelectShopItemId, true);
             if (_randUnlockCallbak != null)
             {
@@ -300,8 +300,8 @@ namespace engine.UI
                                 gButton.selected = true;
                                 shopItem.SetUnLock();
                                 _SetSelectModelId.Invoke(shopItem._id);
-                                Controller c1C1 = gButton.GetController("c1");
-                                c1C1.selectedIndex = 1; // c1->clock.
+                                Controller c1 = gButton.GetController("c1");
+                                c1.selectedIndex = 1; // c1->clock.
 
                                 if (_buySuccessCallbak != null) {
                                     _buySuccessCallbak(shopItem);
@@ -376,17 +376,17 @@ namespace engine.UI
             for (int i = 0; i < _shop_list.numItems; ++i) {
                 var gObject = _shop_list.GetChildAt(i);
                 GButton gButton = gObject.asButton;
-                Controller c1C1 = gButton.GetController("c1");
+                Controller c1 = gButton.GetController("c1");
                 ShopItem shopItem = (ShopItem) gButton.data;
                 if (unlockknives.IndexOf("," + shopItem._id + ",") != -1) {
                     // 这个皮肤已经解锁了.
                     shopItem.SetUnLock();
-                    c1C1.selectedIndex = 1; //c1->clock
+                    c1.selectedIndex = 1; //c1->clock
                 }
                 else {
                     shopItem.SetLock();
                     gButton.GetChild("dj").text = this._GetSkinDj.Invoke(shopItem._id) + ""; //dj 标签显示价格
-                    c1C1.selectedIndex = 0; //c1->不亮;
+                    c1.selectedIndex = 0; //c1->不亮;
                 }
             }
 
