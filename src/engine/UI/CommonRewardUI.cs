@@ -40,7 +40,7 @@ namespace engine.UI
 
 		public CommonRewardUI(GameObject gameObject,
 			GButton jljeBtn,
-			GTextField conisWaitTimeTxtTxt,
+			GTextField conisWaitTimeTxt,
 			int intervalMinutes,
 			int rewardCoinValueMin,
 			int rewardCoinValueMax,
@@ -49,7 +49,7 @@ namespace engine.UI
 			_pool = new GObjectPool(gameObject.transform);
 			_jljeBtn = jljeBtn;
 			_jljeBtnIcon = _jljeBtn.GetChild("icon");
-			_conisWaitTimeTxt = conisWaitTimeTxtTxt;
+			_conisWaitTimeTxt = conisWaitTimeTxt;
 			_rewardController =
 				new Assets.Scripts.Game.UI.DailyRewardController
 				{
@@ -205,9 +205,9 @@ namespace engine.UI
 
 			// Sizes the backdrop to the screen and shifts it by the dialog's own offset so it
 			// covers the whole screen.
-			GGraph _bg = _freeCoinsDialog.GetChild("bg").asGraph;
-			_bg.SetSize(GRoot.inst.width, GRoot.inst.height);
-			_bg.SetXY(-_freeCoinsDialog.x, -_freeCoinsDialog.y);
+			GGraph bg = _freeCoinsDialog.GetChild("bg").asGraph;
+			bg.SetSize(GRoot.inst.width, GRoot.inst.height);
+			bg.SetXY(-_freeCoinsDialog.x, -_freeCoinsDialog.y);
 
 			GameEngine.inst.StartCoroutine(ShowFreeGoldAnim(() =>
 			{
