@@ -95,7 +95,7 @@ namespace Assets.Scripts.Game.UI
             // 1 can be picked.
             c1.selectedIndex= UnityEngine.Random.Range(0, pagecount );
             _uiView.AddChild(tip);
-            Vector2 pos = FGUIUtils.WorldToUIScreenPoint(_mainCamera, (Vector2)worldPos);
+            Vector2 pos = FGUIUtils.WorldToUIScreenPoint(_mainCamera, worldPos);
             // Treats pos as the tip's centre and clamps it inside the screen width. With width 200
             // on a 720-wide root, x 50 becomes 100 and x 700 becomes 620.
             if (pos.x < tip.width / 2)
@@ -105,7 +105,7 @@ namespace Assets.Scripts.Game.UI
             else if (pos.x + tip.width / 2 >= GRoot.inst.width) {
                 pos.x = GRoot.inst.width - tip.width / 2;
             }
-            tip.position = (Vector3)pos;
+            tip.position = pos;
             tip.GetTransitionAt(0).Play(() => {
                 tip.RemoveFromParent();
                 _pool.ReturnObject(tip);
@@ -114,11 +114,11 @@ namespace Assets.Scripts.Game.UI
         public Vector2 GetScoreTxtPos() {
             // Uses the point just below the score text, converted to world space. z is zeroed so
             // the result lies on the 2D plane.
-            Vector2 pos = (Vector2)_scoreTxt.position;
+            Vector2 pos = _scoreTxt.position;
             pos.y += _scoreTxt.height;
             Vector3 worldPos= FGUIUtils.UIPointToWorld(_mainCamera,pos);
             worldPos.z = 0;
-            return (Vector2)worldPos;
+            return worldPos;
         }
         public void HideUI()
         {
