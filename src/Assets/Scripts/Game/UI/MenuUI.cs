@@ -135,8 +135,7 @@ namespace Assets.Scripts.Game.UI
         public void ClickShareBtn()
         {
             CommonShareUI.inst.ShowShareUI(()=> {
-                int max = PlayerData.inst.GetBestScore();
-                return max;
+                return PlayerData.inst.GetBestScore();
                 },null);
         }
 
@@ -173,7 +172,7 @@ namespace Assets.Scripts.Game.UI
                 _shopUI._GetSpriteById = (id) =>
                 {
                     // Sprites are looked up by id with an "img_" prefix, so id 3 maps to "img_3".
-                    return Assets.Scripts.Game.Core.SpriteManager.inst.GetSprite("img_" + id);
+                    return SpriteManager.inst.GetSprite("img_" + id);
                 };
                 // Restores the visibility that the show callback changed when it hid the menu's
                 // children around the gold panel.
