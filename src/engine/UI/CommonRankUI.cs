@@ -294,11 +294,6 @@ namespace engine.UI
 			usersList.Clear();
 			_rankList.numItems = 0;
 
-			string jsonWhere = "{\"$gt\":0}";
-			
-			Dictionary<string, object> where = new Dictionary<string, object>();
-			where["score"] = jsonWhere;
-			
 			// Asks for at most 100 rows with a score above zero, sorted by score from high to low
 			// and then by username.
 			GameEngine.inst.StartCoroutine(BmobUtils.Find(tableName, "{\"score\":{\"$gt\":0}}",
