@@ -61,11 +61,11 @@ namespace Assets.Scripts.Framework.UI
         /// <param name="color"></param>
         public void SetParticleColor(Color color)
         {
-            ParticleSystem.MainModule MP = _particleSystem.main;
+            ParticleSystem.MainModule mainModule = _particleSystem.main;
             // MinMaxGradient is a struct, so the edited copy must be assigned back to startColor.
-            ParticleSystem.MinMaxGradient colorModule = MP.startColor;
+            ParticleSystem.MinMaxGradient colorModule = mainModule.startColor;
             colorModule.color = color;
-            MP.startColor = colorModule;
+            mainModule.startColor = colorModule;
         }
 
         private float lastTime;
