@@ -19,7 +19,7 @@ namespace engine.UI
 
 		private GList _rankList;
 		private Controller _loadingStatus;
-		private GComponent _ownerPanle;
+		private GComponent _ownerPanel;
 		private GTextField _ownerBestScoreTxt;
 		private GButton _updateNameBtn;
 		private GTextField _ownerUserName;
@@ -52,7 +52,7 @@ namespace engine.UI
 
 			protected override void OnShown()
 			{
-				input.text = _commonRankUI._GetOnwerUserName();
+				input.text = _commonRankUI._GetOwnerUserName();
 			}
 
 
@@ -93,7 +93,7 @@ namespace engine.UI
 		
 		private List<Dictionary<string,object>> usersList = new List<Dictionary<string, object>>();
 		private Dictionary<string, object> ownerMap = new Dictionary<string, object>();
-		private Func<string> _GetOnwerUserName;
+		private Func<string> _GetOwnerUserName;
 		private Func<int> _GetBestScore;
 		private Func<string> _GetObjectId;
 		private Action<string> _SetOwnerUserName;
@@ -113,13 +113,13 @@ namespace engine.UI
 		/// them, so they must not be null.
 		/// </summary>
 		public void Show(
-			Func<string> getOnwerUserName, 
+			Func<string> getOwnerUserName, 
 			Func<int> getBestScore,
 			Func<string> getObjectId, 
 			Action<string> setOwnerUserName)
 		{
 
-			_GetOnwerUserName = getOnwerUserName;
+			_GetOwnerUserName = getOwnerUserName;
 			_GetBestScore = getBestScore;
 			_GetObjectId = getObjectId;
 			_SetOwnerUserName = setOwnerUserName;
@@ -158,18 +158,18 @@ namespace engine.UI
 				_rankList.numItems = 0;
 
 				_loadingStatus = _commonRankDialog.GetController("LoadingStatus");
-				_ownerPanle = _commonRankDialog.GetChild("ownerPanel").asCom;
-				_updateNameBtn = _ownerPanle.GetChild("updateNameBtn").asButton;
+				_ownerPanel = _commonRankDialog.GetChild("ownerPanel").asCom;
+				_updateNameBtn = _ownerPanel.GetChild("updateNameBtn").asButton;
 				_updateNameBtn.onClick.Add(ShowUpdateUserNameDialog);
-				_ownerUserName = _ownerPanle.GetChild("ownerUserName").asTextField;
-				_ownerBestScoreTxt = _ownerPanle.GetChild("ownerBestScoreTxt").asTextField;
+				_ownerUserName = _ownerPanel.GetChild("ownerUserName").asTextField;
+				_ownerBestScoreTxt = _ownerPanel.GetChild("ownerBestScoreTxt").asTextField;
 				GRoot.inst.AddChild(_commonRankDialog);
 			}
 
 			// Shows the locally known name and best score at once; LoadOwnerScore overwrites them
 			// when the server replies.
 			_loadingStatus.selectedIndex = 0;
-			_ownerUserName.text = _GetOnwerUserName();
+			_ownerUserName.text = _GetOwnerUserName();
 			_ownerBestScoreTxt.text = _GetBestScore() + "";
 
 			LoadOwnerScore();
@@ -196,7 +196,7 @@ namespace engine.UI
 		/// </summary>
 		void SetNameCallback()
 		{
-			string un = _GetOnwerUserName();
+			string un = _GetOwnerUserName();
 			_ownerUserName.text = un;
 			ownerMap["username"] = un;
 			// Setting numItems again makes the list re-render the rows it already holds.
