@@ -60,11 +60,11 @@ namespace engine.UI
 			this._rewardCoinSuccessCallbak = rewardCoinSuccessCallbak;
 		}
 
-		private string _pgkName = "UI";
+		private string _pkgName = "UI";
 
-		public void SetPgkName(string pgkName)
+		public void SetPkgName(string pkgName)
 		{
-			_pgkName = pgkName;
+			_pkgName = pkgName;
 		}
 
 		public void SetNoCanAndCanRewardAction(Action<string> noCanAction, Action canAction)
@@ -145,7 +145,7 @@ namespace engine.UI
 			
 			if (_freeCoinsDialog == null)
 			{
-				_freeCoinsDialog = UIPackage.CreateObject(_pgkName, "Public_FreeCoinDialog").asCom;
+				_freeCoinsDialog = UIPackage.CreateObject(_pkgName, "Public_FreeCoinDialog").asCom;
 				GRoot.inst.AddChild(_freeCoinsDialog);
 				_freeCoins_goldIcon = _freeCoinsDialog.GetChild("goldIcon");
 				_freeGoldTxt = _freeCoinsDialog.GetChild("goldTxt").asTextField;

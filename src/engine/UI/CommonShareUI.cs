@@ -21,7 +21,7 @@ namespace engine.UI
 		private int _score = 0;
 		private string _screenSavePath = Application.persistentDataPath + "/share.png";
 		private string _defaultTxt = "Share a super fun game!";
-		private string _pgkName = "UI";
+		private string _pkgName = "UI";
 		
 		private CommonShareUI()
 		{
@@ -36,9 +36,9 @@ namespace engine.UI
 			this._screenSavePath = path;
 		}
 		
-		public void SetPgkName(string pgkName)
+		public void SetPkgName(string pkgName)
 		{
-			_pgkName = pgkName;
+			_pkgName = pkgName;
 		}
 		
 		public void SetDefaultTxt(string txt)
@@ -61,12 +61,12 @@ namespace engine.UI
 				_score = clickShareCallback();
 			}
 
-			string url = UIPackage.GetItemURL(_pgkName, "Public_SharePhoto");
+			string url = UIPackage.GetItemURL(_pkgName, "Public_SharePhoto");
 			if (!string.IsNullOrEmpty(url))
 			{
 				if (_sharePhotoCom == null)
 				{
-					_sharePhotoCom = UIPackage.CreateObject(_pgkName, "Public_SharePhoto").asCom;
+					_sharePhotoCom = UIPackage.CreateObject(_pkgName, "Public_SharePhoto").asCom;
 					// Placed far off screen, so it is rendered for the screenshot without being
 					// seen.
 					_sharePhotoCom.SetXY(-10000f, -10000f);
