@@ -16,12 +16,12 @@ namespace engine.UI
 
 		private bool enableUseFreeJlCoins = false;
 
-		private Color _conisWaitTimeTxtReadyColor = Color.red;
-		private Color _conisWaitTimeTxtColor = new Color(1f, 0.6f, 0f);
+		private Color _coinsWaitTimeTxtReadyColor = Color.red;
+		private Color _coinsWaitTimeTxtColor = new Color(1f, 0.6f, 0f);
 		
-		private GTextField _conisWaitTimeTxt;
+		private GTextField _coinsWaitTimeTxt;
 		
-		private string _conisWaitTimeReadyTxt = "READY!";
+		private string _coinsWaitTimeReadyTxt = "READY!";
 
 		private GButton _jljeBtn;
 		//每日赠送的flag图标也要转
@@ -40,7 +40,7 @@ namespace engine.UI
 
 		public CommonRewardUI(GameObject gameObject,
 			GButton jljeBtn,
-			GTextField conisWaitTimeTxt,
+			GTextField coinsWaitTimeTxt,
 			int intervalMinutes,
 			int rewardCoinValueMin,
 			int rewardCoinValueMax,
@@ -49,7 +49,7 @@ namespace engine.UI
 			_pool = new GObjectPool(gameObject.transform);
 			_jljeBtn = jljeBtn;
 			_jljeBtnIcon = _jljeBtn.GetChild("icon");
-			_conisWaitTimeTxt = conisWaitTimeTxt;
+			_coinsWaitTimeTxt = coinsWaitTimeTxt;
 			_rewardController =
 				new Assets.Scripts.Game.UI.DailyRewardController
 				{
@@ -79,8 +79,8 @@ namespace engine.UI
 		/// </summary>
 		private void CanRewardAction()
 		{
-			_conisWaitTimeTxt.text = _conisWaitTimeReadyTxt;
-			_conisWaitTimeTxt.color = _conisWaitTimeTxtReadyColor;
+			_coinsWaitTimeTxt.text = _coinsWaitTimeReadyTxt;
+			_coinsWaitTimeTxt.color = _coinsWaitTimeTxtReadyColor;
 			enableUseFreeJlCoins = true;
 			_jljeBtn.touchable = true;
 			Transition t = _jljeBtn.GetTransitionAt(0);
@@ -100,9 +100,9 @@ namespace engine.UI
 		/// </summary>
 		private void NoCanRewardAction(string timeTxt)
 		{
-			_conisWaitTimeTxt.color = _conisWaitTimeTxtColor;
-			_conisWaitTimeTxt.visible = true;
-			_conisWaitTimeTxt.text = timeTxt;
+			_coinsWaitTimeTxt.color = _coinsWaitTimeTxtColor;
+			_coinsWaitTimeTxt.visible = true;
+			_coinsWaitTimeTxt.text = timeTxt;
 			_jljeBtn.touchable = false;
 			enableUseFreeJlCoins = false;
 			if (_noCanRewardAction != null)
@@ -111,11 +111,11 @@ namespace engine.UI
 			}
 		}
 
-		public void SetConisWaitTimeTxtColorAndReadyTxt(string readyTxt, Color readyTxtColor, Color waitTxtColor)
+		public void SetCoinsWaitTimeTxtColorAndReadyTxt(string readyTxt, Color readyTxtColor, Color waitTxtColor)
 		{
-			_conisWaitTimeReadyTxt = readyTxt;
-			_conisWaitTimeTxtColor = waitTxtColor;
-			_conisWaitTimeTxtReadyColor = readyTxtColor;
+			_coinsWaitTimeReadyTxt = readyTxt;
+			_coinsWaitTimeTxtColor = waitTxtColor;
+			_coinsWaitTimeTxtReadyColor = readyTxtColor;
 		}
 
 		/// <summary>

@@ -26,7 +26,7 @@ namespace Assets.Scripts.Game.UI
         //奖励对话框
         CommonRewardUI _rewardDialog;
         GButton _jljeBtn;
-        GTextField _conisWaitTime;
+        GTextField _coinsWaitTime;
 
         //绿色金币面板
         GComponent _goldPanel;
@@ -64,9 +64,9 @@ namespace Assets.Scripts.Game.UI
             _jljeBtn.onClick.Add(()=> {
                 _rewardDialog.Show();
             });
-            _conisWaitTime = _jljeBtn.GetChild("waitTimeTxt").asTextField;
+            _coinsWaitTime = _jljeBtn.GetChild("waitTimeTxt").asTextField;
             // RewardSuccess receives the coin amount when a timed reward is collected.
-            _rewardDialog = new CommonRewardUI(gameObject, _jljeBtn, _conisWaitTime,10,50,100,RewardSuccess);
+            _rewardDialog = new CommonRewardUI(gameObject, _jljeBtn, _coinsWaitTime,10,50,100,RewardSuccess);
             _rewardDialog.SetShowingCoinMoveTarget(_goldPanel.GetChild("goldIcon"));
 
             _uiView.GetChild("rankBtn").onClick.Add(ClickRankBtn);
